@@ -333,16 +333,15 @@ public class DispatcherScript : MonoBehaviour {
 			}
 		}
 
-		// The draw is 0..total-1. Because the test uses <=, the first variation wins one extra
-		// value. For weights 10,10, draws 0..10 pick the first (11 of 20) and 11..19 pick the
-		// second.
+		// The draw is 0..total-1. For weights 10,10, draws 0..9 pick the first and 10..19 pick
+		// the second.
 		int random=UnityEngine.Random.Range(0, waveLevelData[currentLevel].totalProbability);
 		int cummulativeProbability=0;
 
 		currentVariation=0;
 		while (currentVariation<waveLevelData[currentLevel].numVariations) {
 			cummulativeProbability+=waveLevelData[currentLevel].waveData[currentVariation].probability;
-			if (random<=cummulativeProbability) {
+			if (random<cummulativeProbability) {
 				break;
 			}
 			currentVariation++;
@@ -551,7 +550,7 @@ public class DispatcherScript : MonoBehaviour {
 			// In the classic mode a bonus is turned into a standard item while the strike count is
 			// zero.
 			if (type==FodderType.BONUS &&
-			    gameManagerScript.GetGameType()==GameManagerScript.GameType.CLASSIC &&
+			    gameManagerScript.GetGameType()==GameManagerScript.GameType.STANDARD &&
 			    gameManagerScript.GetStrikes()==0) {
 				type=FodderType.STANDARD;
 			}
