@@ -47,6 +47,33 @@ public class RuleTests {
 	}
 
 	[Fact]
+	public void OnTheIPhoneAnEndedTouchTapsAndEachMovingFingerSlicesAsItself() {
+		Play.Build(Play.Wave("R|1|0,R|1|0,R|1|0,X|0|60000"));
+		Play.Steady();
+		Application.platform = RuntimePlatform.IPhonePlayer;
+		Touch touch = new Touch();
+		touch.position = new Vector2(Play.MenuX, Screen.height - Play.ClassicY);
+		touch.phase = TouchPhase.Ended;
+		Host.Touches(touch);
+		Scene.Frames(1);
+		Assert.True(Play.Game.IsStateGame());
+
+		FodderScript cheese = Play.First<FodderScript>();
+		Play.Until(() => cheese.rigidbody.velocity.y < 1);
+		touch.position = Camera.main.WorldToScreenPoint(cheese.transform.position);
+		touch.deltaPosition = new Vector2(10, 0);
+		foreach (var (finger, phase) in new[] { (7, TouchPhase.Stationary), (7, TouchPhase.Moved), (8, TouchPhase.Moved), (7, TouchPhase.Moved) }) {
+			touch.fingerId = finger;
+			touch.phase = phase;
+			Host.Touches(touch);
+			Scene.Frames(1);
+		}
+		Scene.Frames(10);
+		Assert.Equal(3, Play.Game.GetLastScore());
+		Assert.Equal(0, Play.Game.GetNumCombos());
+	}
+
+	[Fact]
 	public void DateWindowsSetTheProbabilityFromTheConfiguredOne() {
 		Play.Build();
 		FodderScript cheese = GameObject.Find("Fodder").GetComponentsInChildren<FodderScript>()[0];
@@ -111,9 +138,7 @@ public class RuleTests {
 	public void FontDescriptionsSharePlacesAndSpacesAndTextIsLaidOutWithKerningAndAlignment() {
 		Play.Build();
 		BitmapFont font = new BitmapFont();
-		font.name = "Test";
 		font.fontTexture = new Texture2D(40, 10);
-		font.fontTexture.name = "TestFont";
 		font.fontDescription = new Description("<?xml version=\"1.0\"?>\n<font charSpacing=\"3\">\n<char chars=\"65,66\" x=\"0\" width=\"10\"/>\n"
 			+ "<char chars=\"67\" x=\"10\" width=\"20\"/>\n<code type=\"space\" char=\"32\" width=\"5\"/>\n<code type=\"tab\" char=\"9\" width=\"15\"/>\n</font>\n");
 		UIManagerScript ui = TestUI(font, null);
@@ -131,9 +156,7 @@ public class RuleTests {
 	public void SpriteChaptersPlayForwardOrReversedAndClampOrLoop() {
 		Play.Build();
 		SpriteStrip strip = new SpriteStrip();
-		strip.name = "Strip";
 		strip.texture = new Texture2D(80, 10);
-		strip.texture.name = "Strip";
 		strip.numFrames = 8;
 		strip.frameTime = 0.1f;
 		strip.chapter = new SpriteStripChapter[2];

@@ -208,7 +208,7 @@ namespace UnityEngine {
 			enabled = source.enabled;
 			for (Type t = GetType(); t != typeof(MonoBehaviour); t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if ((f.IsPublic && (f.Attributes & FieldAttributes.NotSerialized) == 0) || f.IsDefined(typeof(SerializeField), false)) {
+					if ((f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute), false)) || f.IsDefined(typeof(SerializeField), false)) {
 						object value = f.GetValue(source);
 						Object counterpart;
 						if (value is Object && map.TryGetValue((Object)value, out counterpart)) value = counterpart;
