@@ -16,7 +16,7 @@ public static class Scene {
 		Host.Clear();
 
 		UIManagerScript ui = new GameObject("UIManager").AddComponent<UIManagerScript>();
-		ui.bitmapFont = new BitmapFont[] { Font("FontScore", 240, 32), Font("FontScore2", 240, 32), Font("FontSmall", 174, 16) };
+		ui.bitmapFont = new BitmapFont[] { Font("FontScore", "FontScore", 240, 32), Font("FontScore2", "FontScore", 240, 32), Font("FontSmall", "FontSmall", 174, 16) };
 		ui.spriteStrip = new SpriteStrip[] {
 			Strip("Pause", 4, 64, 64, 0.1f),
 			Strip("Strike", 6, 40, 40, 0.05f, Chapter("NoStrike", 0, 0), Chapter("AddStrike", 0, 5), Chapter("Strike", 5, 5), Chapter("RemoveStrike", 5, 0)),
@@ -129,11 +129,11 @@ public static class Scene {
 		Frames(1);
 	}
 
-	private static BitmapFont Font(string name, int width, int height) {
+	private static BitmapFont Font(string name, string description, int width, int height) {
 		BitmapFont font = new BitmapFont();
 		font.name = name;
 		font.fontTexture = Art(name, width, height);
-		font.fontDescription = Resources.Load(name == "FontSmall" ? "FontSmall" : "FontScore");
+		font.fontDescription = Resources.Load(description);
 		return font;
 	}
 
