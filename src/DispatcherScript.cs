@@ -130,9 +130,8 @@ public class DispatcherScript : MonoBehaviour {
 			engagements=wave.text;
 		}
 		
-		// Lines are split on the newline character only, so a carriage return stays at the end of
-		// each line and lands in that line's last field.
-		string[] lines=engagements.Split("\n"[0]);
+		// Carriage returns are dropped, so a file with CRLF line endings splits into the same lines.
+		string[] lines=engagements.Replace("\r", "").Split("\n"[0]);
 
 	    // 2 lines per definition
 		for (int i1=0; i1<lines.Length; i1+=2) {
@@ -334,14 +333,14 @@ public class DispatcherScript : MonoBehaviour {
 		}
 
 		// The draw is 0..total-1. For weights 10,10, draws 0..9 pick the first and 10..19 pick
-		// the second.
+		// the second. A level whose weights are all zero plays its first variation.
 		int random=UnityEngine.Random.Range(0, waveLevelData[currentLevel].totalProbability);
 		int cummulativeProbability=0;
 
 		currentVariation=0;
 		while (currentVariation<waveLevelData[currentLevel].numVariations) {
 			cummulativeProbability+=waveLevelData[currentLevel].waveData[currentVariation].probability;
-			if (random<cummulativeProbability) {
+			if (random<cummulativeProbability || cummulativeProbability==waveLevelData[currentLevel].totalProbability) {
 				break;
 			}
 			currentVariation++;
@@ -369,11 +368,12 @@ public class DispatcherScript : MonoBehaviour {
 	}
 
 	public void Frenzy () {
-		// Frenzy advances to the next level that has no wave definitions, or to maxLevel. The
-		// first variation of that level is then played from its start.
+		// Frenzy advances to the next level whose waves all have zero probability, or to
+		// maxLevel. A level with no wave definitions is passed over. The first variation of that
+		// level is then played from its start.
 		while (currentLevel<maxLevel) {
 			currentLevel++;
-			if (waveLevelData[currentLevel].totalProbability==0) {
+			if (waveLevelData[currentLevel].totalProbability==0 && waveLevelData[currentLevel].numVariations>0) {
 				break;
 			}
 		}
@@ -491,7 +491,7 @@ public class DispatcherScript : MonoBehaviour {
 		// dispatch node
 		Dispatch (type, subType, dispatchIndex, zoffset);
 
-		return nodeID[dispatchIndex];
+		return nodeIndex;
 	}
 
 	private void Dispatch (FodderType type, int subType, 

@@ -740,11 +740,11 @@ public class GameManagerScript : MonoBehaviour
                     float xDistance = Mathf.Abs(position.x - comboPosition[i][comboSize[i]-1].x);
                     float yDistance = Mathf.Abs(position.y - comboPosition[i][comboSize[i]-1].y);
                     
-                    if (xDistance < comboDefaultProximity && yDistance < comboDefaultProximity)
+                    if (xDistance < comboDefaultProximity && yDistance < comboDefaultProximity && comboSize[i] < comboMax)
                     {
-                        // Nothing stops comboSize reaching comboMax here, and the position arrays
-                        // hold only comboMax entries. Changing the proximity or lifetime settings
-                        // changes how fast a chain can grow toward that size.
+                        // A chain takes at most comboMax slices; a slice past that starts a new
+                        // one. Changing the proximity or lifetime settings changes how fast a
+                        // chain can grow toward that size.
                         comboPosition[i][comboSize[i]] = position;
                         comboSize[i]++;
                         found = true;

@@ -144,7 +144,7 @@ public class SoundPlayerScript : MonoBehaviour {
 		theSS.lastPlayed = index;
 
 		// A separate object per call lets overlapping sounds play without cutting each other off;
-		// it is destroyed once the clip's length in seconds has passed.
+		// it is destroyed once the clip has played through at its pitch.
 		GameObject go = new GameObject("One shot audio");
 		AudioSource audioSource = go.AddComponent<AudioSource>();
 		audioSource.clip = theSS.clip[index];
@@ -152,6 +152,6 @@ public class SoundPlayerScript : MonoBehaviour {
 		// Pitch starts at 1, so a variance of 0.1 gives a pitch between 0.9 and 1.1.
 		audioSource.pitch += Random.Range(-theSS.pitchVariance, theSS.pitchVariance);
 		audioSource.Play();
-		Destroy(go, theSS.clip[index].length);
+		Destroy(go, theSS.clip[index].length / audioSource.pitch);
 	}
 }

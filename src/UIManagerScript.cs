@@ -120,7 +120,7 @@ public class UIManagerScript : MonoBehaviour {
 				{
 					var xmlChar = reader.getChild(xmlFont, "char", charIndex);
 					
-					if(xmlChar != null)
+					if(xmlChar != null && fontNumChars[i] < maximumFontChars)
 					{	
 						// Multiple characters may share an offset
 						var strFontCharacterChars = xmlChar.attributes["chars"];
@@ -161,7 +161,7 @@ public class UIManagerScript : MonoBehaviour {
 				while(true)
 				{
 					var xmlCode = reader.getChild(xmlFont, "code", charIndex);
-					if (xmlCode != null)
+					if (xmlCode != null && fontNumChars[i] < maximumFontChars)
 					{
 						var type = xmlCode.attributes["type"];
 						
@@ -272,15 +272,17 @@ public class UIManagerScript : MonoBehaviour {
 		// Loop through each character and determine the offsetx, width and position x
 		for(int i = 0; i < stringLength; i++)
 		{
+			// A character the font lacks has no width, so nothing of it shows.
+			characterWidth[i] = 0;
+			// Each glyph starts after the previous one plus kerning. For widths 10 and 12
+			// with kerning 2, positions are 0, 12 and 26.
+			characterPositionX[i] = i == 0?0:characterPositionX[i - 1] + characterWidth[i - 1] + fontKerning[font];
 			for(int j = 0; j < fontNumChars[font]; j++)
 			{
 				if(fontCharacterChar[font][j] == text[i])
 				{
 					characterOffsetX[i] = fontCharacterOffsetX[font][j];
 					characterWidth[i] = fontCharacterWidth[font][j];
-					// Each glyph starts after the previous one plus kerning. For widths 10 and 12
-					// with kerning 2, positions are 0, 12 and 26.
-					characterPositionX[i] = i == 0?0:characterPositionX[i - 1] + characterWidth[i - 1] + fontKerning[font];
 					break;
 				}
 			}
@@ -456,7 +458,7 @@ public class UIManagerScript : MonoBehaviour {
 			}
 			
 			// Calculate position of next character using kerning
-			positionX += currentCharacterWidth + fontKerning[font] / characterWidth;
+			positionX += currentCharacterWidth + (float)fontKerning[font] / (float)fontWidth[font] * characterWidth;
 		}
 		
 		// Apply and handle alignment
@@ -603,11 +605,11 @@ public class UIManagerScript : MonoBehaviour {
 				if(loop == true)
 				{
 					// With looping, modulus back into range
-					if(numFrames > 1)
+					if(numFrames > 0)
 					{
-						// For a chapter from 2 to 6 (4 steps), a displayFrame of 5 wraps to 1,
+						// For a chapter from 2 to 6 (5 frames), a displayFrame of 6 wraps to 1,
 						// which shows frame 3.
-						displayFrame = displayFrame % numFrames;
+						displayFrame = displayFrame % (numFrames + 1);
 					}
 					else
 					{

@@ -134,6 +134,11 @@ public class JobTests {
 		Assert.All(Host.Draws.Where(d => d.texture.name == "Strike"), d => Assert.True(d.screen.x >= 1024));
 		Play.Until(() => Play.All<FodderScript>().Length == 0);
 		Assert.Equal(0, Play.Game.GetStrikes());
+
+		Play.Start("Start,0,1\nF|1|0,X|0|60000\nLast,2,1\nR|0|0,X|0|60000\n");
+		Play.SliceAtTop(Play.First<FodderScript>());
+		Scene.Frames(1);
+		Assert.Equal(2, Play.Dispatcher.GetLevel());
 	}
 
 	[Fact]
@@ -224,6 +229,10 @@ public class JobTests {
 			Assert.DoesNotContain(Play.All<FodderScript>(), f => f.name == "MULTISLICE(Clone)");
 		}
 		Assert.Contains(Play.All<FodderScript>(), f => f.name == "SMALL(Clone)");
+
+		Play.Start("A,0,1\nR|1|0,X|0|100\nLast,1,0\nS|1|0,X|0|100\n");
+		Play.Until(() => Play.All<FodderScript>().Count(f => f.name == "SMALL(Clone)") == 2);
+		Assert.Equal(1, Play.Dispatcher.GetLevel());
 	}
 
 	[Fact]
@@ -353,7 +362,7 @@ public class JobTests {
 		Assert.All(pitches, p => Assert.InRange(p, 0.9f, 1.1f));
 		Assert.True(pitches.Distinct().Count() > 1);
 		Assert.NotNull(GameObject.Find("One shot audio"));
-		Scene.Frames(16);
+		Scene.Frames(17);
 		Assert.Null(GameObject.Find("One shot audio"));
 	}
 

@@ -115,6 +115,11 @@ public class RuleTests {
 		Assert.Equal(28 + 3 * 2, game.GetLastScore());
 		Assert.Equal(1, game.GetNumCombos());
 		Assert.Equal(4, game.GetBestComboSize());
+
+		for (int i = 0; i < 11; i++) game.RegisterSlice(FodderType.STANDARD, DispatcherScript.FodderSubType.UNSPECIFIED, 3, new Vector3());
+		Scene.Frames(10);
+		Assert.Equal(34 + 11 * 2 + 35 * 2, game.GetLastScore());
+		Assert.Equal(10, game.GetBestComboSize());
 	}
 
 	[Fact]
@@ -150,6 +155,15 @@ public class RuleTests {
 		Host.Draws.Clear();
 		ui.DrawText("C", 0, 100, 50, Horizontal.RIGHT, Vertical.TOP);
 		Assert.Equal(new Rect(80, 50, 20, 10), Host.Draws.Single().screen);
+		Host.Draws.Clear();
+		ui.DrawText("AxC", 0, 0, 50, Horizontal.LEFT, Vertical.TOP);
+		Assert.Equal(new[] { 0f, 16 }, Host.Draws.Select(d => d.screen.x));
+
+		font.fontDescription = new Description("<?xml version=\"1.0\"?>\n<font charSpacing=\"0\">\n<char chars=\"" + string.Join(",", Enumerable.Range(1, 200))
+			+ "\" x=\"0\" width=\"10\"/>\n<char chars=\"0\" x=\"10\" width=\"10\"/>\n<code type=\"space\" char=\"32\" width=\"5\"/>\n</font>\n");
+		ui = TestUI(font, null);
+		ui.DrawText("A", 0, 0, 0, Horizontal.LEFT, Vertical.TOP);
+		Assert.Equal(0, Host.Draws.Single().sourceX);
 	}
 
 	[Fact]
@@ -159,17 +173,20 @@ public class RuleTests {
 		strip.texture = new Texture2D(80, 10);
 		strip.numFrames = 8;
 		strip.frameTime = 0.1f;
-		strip.chapter = new SpriteStripChapter[2];
+		strip.chapter = new SpriteStripChapter[3];
 		strip.chapter[0] = new SpriteStripChapter();
 		strip.chapter[0].startFrame = 2;
 		strip.chapter[0].endFrame = 6;
 		strip.chapter[1] = new SpriteStripChapter();
 		strip.chapter[1].startFrame = 6;
 		strip.chapter[1].endFrame = 2;
+		strip.chapter[2] = new SpriteStripChapter();
+		strip.chapter[2].startFrame = 3;
+		strip.chapter[2].endFrame = 4;
 		UIManagerScript ui = TestUI(null, strip);
 		foreach (var (chapter, time, loop, frame, finished) in new[] {
 				(0, 0.25f, false, 4, false), (0, 0.45f, false, 6, false), (0, 0.75f, false, 6, true),
-				(0, 0.55f, true, 3, false), (1, 0.15f, false, 5, false), (1, 0.9f, false, 2, true) }) {
+				(0, 0.55f, true, 2, false), (2, 0.35f, true, 4, false), (1, 0.15f, false, 5, false), (1, 0.9f, false, 2, true) }) {
 			Host.Draws.Clear();
 			Assert.Equal(finished, ui.DrawSprite(0, chapter, 100, 0, time, loop, Horizontal.RIGHT, Vertical.TOP));
 			Assert.Equal(frame * 10, Host.Draws.Single().sourceX);
