@@ -53,7 +53,7 @@ public class FodderScript : MonoBehaviour
             SetVisibility(chunk2.gameObject,false);
         }
         DisableEffect(effectSlice);
-        Animation anim = base.gameObject.GetComponent<Animation>();
+        Animation anim = gameObject.GetComponent<Animation>();
         if (anim) {anim.wrapMode = WrapMode.Loop;}
         // Captured after Start so that CheckActiveDate can restore the configured probability on
         // every call.
@@ -103,8 +103,8 @@ public class FodderScript : MonoBehaviour
     
     private void SetVisibility(GameObject go, bool vis)
     {
-        Transform[] articulations = go.GetComponentsInChildren<Transform>();
-        foreach (Transform t in articulations) {
+        Transform[] transforms = go.GetComponentsInChildren<Transform>();
+        foreach (Transform t in transforms) {
             if (t.gameObject.GetComponent<MeshRenderer>()) {
                 t.gameObject.GetComponent<MeshRenderer>().enabled = vis;
             }
@@ -124,8 +124,8 @@ public class FodderScript : MonoBehaviour
         // Guards against a second slice registering twice before Destroy takes effect at the end
         // of the frame.
         if (destroyed) return;
-        gameManagerScript.RegisterSlice(type,subType,fingerID,base.gameObject.transform.position);
-        PlayEffect(effectSlice,base.gameObject.transform.position,angle);
+        gameManagerScript.RegisterSlice(type,subType,fingerID,gameObject.transform.position);
+        PlayEffect(effectSlice,gameObject.transform.position,angle);
         if (customSliceSound) {
         	appManagerScript.PlayAudioClip(customSliceSound);
         } else {
@@ -147,7 +147,7 @@ public class FodderScript : MonoBehaviour
             Transform chunk2 = (Transform)Instantiate(this.chunk2);
             // Degrees to radians. (x, y) is the unit normal to the cut, mirrored in y by the
             // negated angle. For an angle of 90 it is (0, -1).
-            float a = angle * 0.017453292f;
+            float a = angle * Mathf.Deg2Rad;
             float x = Mathf.Cos(-a);
             float y = Mathf.Sin(-a);
             if (orientChunksToSlice) {
@@ -161,35 +161,35 @@ public class FodderScript : MonoBehaviour
                     chunk1.transform.Rotate(180,0,180);
                     chunk2.transform.Rotate(180,0,180);
                 }
-                Vector3 vector2;
+                Vector3 chunkPosition;
                 // Places the chunks on opposite sides of the cut, each perpendicularChunkOffset
                 // from the centre.
-                vector2.x = base.gameObject.transform.position.x - (x * perpendicularChunkOffset);
-                vector2.y = base.gameObject.transform.position.y - (y * perpendicularChunkOffset);
-                vector2.z = base.gameObject.transform.position.z;
-                chunk1.position = vector2;
-                vector2.x = base.gameObject.transform.position.x + (x * perpendicularChunkOffset);
-                vector2.y = base.gameObject.transform.position.y + (y * perpendicularChunkOffset);
-                vector2.z = base.gameObject.transform.position.z;
-                chunk2.position = vector2;
+                chunkPosition.x = gameObject.transform.position.x - (x * perpendicularChunkOffset);
+                chunkPosition.y = gameObject.transform.position.y - (y * perpendicularChunkOffset);
+                chunkPosition.z = gameObject.transform.position.z;
+                chunk1.position = chunkPosition;
+                chunkPosition.x = gameObject.transform.position.x + (x * perpendicularChunkOffset);
+                chunkPosition.y = gameObject.transform.position.y + (y * perpendicularChunkOffset);
+                chunkPosition.z = gameObject.transform.position.z;
+                chunk2.position = chunkPosition;
             } else {
-                chunk1.position = base.gameObject.transform.position;
-                chunk2.position = base.gameObject.transform.position;
-                chunk1.rotation = base.gameObject.transform.rotation;
-                chunk2.rotation = base.gameObject.transform.rotation;
+                chunk1.position = gameObject.transform.position;
+                chunk2.position = gameObject.transform.position;
+                chunk1.rotation = gameObject.transform.rotation;
+                chunk2.rotation = gameObject.transform.rotation;
             }
             Vector3 velocity;
             // Each chunk draws its own separation speed, so the two halves drift apart unevenly.
             // They inherit the parent's velocity, then get the fixed downward and depth
             // components.
             float offset = Random.Range(velocityOffsetMinium, velocityOffsetMaximum);
-            velocity.x = base.gameObject.rigidbody.velocity.x - (x * offset);
-            velocity.y = (base.gameObject.rigidbody.velocity.y - (y * offset)) + velocityYFodderChunk;
+            velocity.x = gameObject.rigidbody.velocity.x - (x * offset);
+            velocity.y = (gameObject.rigidbody.velocity.y - (y * offset)) + velocityYFodderChunk;
             velocity.z = velocityZFodderChunk;
             chunk1.rigidbody.velocity = velocity;
             offset = Random.Range(velocityOffsetMinium, velocityOffsetMaximum);
-            velocity.x = base.gameObject.rigidbody.velocity.x + (x * offset);
-            velocity.y = (base.gameObject.rigidbody.velocity.y + (y * offset)) + velocityYFodderChunk;
+            velocity.x = gameObject.rigidbody.velocity.x + (x * offset);
+            velocity.y = (gameObject.rigidbody.velocity.y + (y * offset)) + velocityYFodderChunk;
             velocity.z = velocityZFodderChunk;
             chunk2.rigidbody.velocity = velocity;
             Vector3 angularVelocity;
@@ -207,15 +207,15 @@ public class FodderScript : MonoBehaviour
             chunk2.gameObject.active = true;
             SetVisibility(chunk1.gameObject,true);
             SetVisibility(chunk2.gameObject,true);
-            FodderChunkScript script = chunk1.GetComponent<FodderChunkScript>();
-            FodderChunkScript script2 = chunk2.GetComponent<FodderChunkScript>();
-            script.Dispatch();
-            script2.Dispatch();
+            FodderChunkScript chunk1Script = chunk1.GetComponent<FodderChunkScript>();
+            FodderChunkScript chunk2Script = chunk2.GetComponent<FodderChunkScript>();
+            chunk1Script.Dispatch();
+            chunk2Script.Dispatch();
             // Set before Destroy so that any later Slice call in this frame returns early.
             destroyed = true;
-            Destroy(base.gameObject);
+            Destroy(gameObject);
         } else {
-            base.gameObject.collider.enabled = false;
+            gameObject.collider.enabled = false;
         }
     }
     
@@ -272,7 +272,7 @@ public class FodderScript : MonoBehaviour
     void Update () {
         // Real time elapsed: dividing by timeScale undoes slow motion, so the ground check and the
         // destroy delay run at wall-clock pace. If timeScale is zero this divides by zero.
-        float timeScale = Time.deltaTime / Time.timeScale;
+        float deltaTime = Time.deltaTime / Time.timeScale;
         if (dispatched) {
 			// Dispatch only sets a flag, so the launch sound plays on the next Update. This keeps
 			// it on the main loop, and it plays once per Dispatch call.
@@ -288,17 +288,17 @@ public class FodderScript : MonoBehaviour
         // Once a destroy delay is running, the ground check is skipped until the object is
         // destroyed.
         if (destroyTimer > 0f) {
-            destroyTimer -= timeScale;
+            destroyTimer -= deltaTime;
             if (destroyTimer <= 0f) {
-                Destroy(base.gameObject);
+                Destroy(gameObject);
             }
         } else {
-            groundHitTimer -= timeScale;
+            groundHitTimer -= deltaTime;
             if (groundHitTimer <= 0f) {
                 // Sleeping bodies are never checked, so a piece that comes to rest below the
                 // ground is neither counted nor destroyed.
-                if (!base.gameObject.rigidbody.IsSleeping()) {
-                    if (base.gameObject.transform.position.y < DispatcherScript.groundHeight) {
+                if (!gameObject.rigidbody.IsSleeping()) {
+                    if (gameObject.transform.position.y < DispatcherScript.groundHeight) {
                         // RegisterGroundHit fires at most once. RemoveFromGame also suppresses it
                         // while still allowing the destroy.
                         if (!removedFromGame) {
