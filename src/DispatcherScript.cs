@@ -250,7 +250,7 @@ public class DispatcherScript : MonoBehaviour {
 							// Node and time are parsed for every item, including the terminator,
 							// so "X" still needs all three fields.
 							waveLevelData[level1].waveData[waveLevelDataIndex1].itemData[i2].node=int.Parse(thirdLine[1]);
-							waveLevelData[level1].waveData[waveLevelDataIndex1].itemData[i2].time=(float)int.Parse(thirdLine[2])/1000f;
+							waveLevelData[level1].waveData[waveLevelDataIndex1].itemData[i2].time=int.Parse(thirdLine[2])/1000f;
 						}
 						
 						waveLevelDataIndex1++;
@@ -480,10 +480,10 @@ public class DispatcherScript : MonoBehaviour {
 
 		int dispatchIndex=0;
 		// One of the listed node IDs is picked at random. It is then mapped to its array position.
-		int nodeIndex=nodeID[UnityEngine.Random.Range(0, nodeID.Length)];
+		int pickedNodeID=nodeID[UnityEngine.Random.Range(0, nodeID.Length)];
 
 		for (int i1=0; i1<dispatchNodesCount; i1++) {
-			if (dispatchNodesScript[i1].nodeID==nodeIndex) {
+			if (dispatchNodesScript[i1].nodeID==pickedNodeID) {
 				dispatchIndex=i1;
 			}
 		}
@@ -491,7 +491,7 @@ public class DispatcherScript : MonoBehaviour {
 		// dispatch node
 		Dispatch (type, subType, dispatchIndex, zoffset);
 
-		return nodeIndex;
+		return pickedNodeID;
 	}
 
 	private void Dispatch (FodderType type, int subType, 
@@ -568,15 +568,15 @@ public class DispatcherScript : MonoBehaviour {
 			}
 			if (candidates>0) {
 				// randomly pick an item from the candidate list
-				int index=UnityEngine.Random.Range(0, cumulativeProbability);
-				int index2;
-				for (index2=0; index2<candidates; index2++) {
-					if (index<tempCummulativeProbability[index2]) {
+				int random=UnityEngine.Random.Range(0, cumulativeProbability);
+				int candidate;
+				for (candidate=0; candidate<candidates; candidate++) {
+					if (random<tempCummulativeProbability[candidate]) {
 						break;
 					}
 				}
 				
-				Transform newFodder=(Transform)Instantiate(fodder[tempFodder[index2]]);
+				Transform newFodder=(Transform)Instantiate(fodder[tempFodder[candidate]]);
 				Vector3 newFodderPosition;
 				newFodderPosition.x=dispatchNodes[node].transform.position.x;
 				newFodderPosition.y=dispatchNodes[node].transform.position.y;
@@ -587,7 +587,7 @@ public class DispatcherScript : MonoBehaviour {
 				float initialVelocity=UnityEngine.Random.Range(dispatchNodesScript[node].velocityMinimum, dispatchNodesScript[node].velocityMaximum);
 				// The angle is given in degrees and measured from straight up. Sin drives x and
 				// cos drives y, so 0 launches vertically and 90 launches toward +x.
-				float initialAngle=UnityEngine.Random.Range(dispatchNodesScript[node].dispatchAngleMinimum, dispatchNodesScript[node].dispatchAngleMaximum)/180*3.1415926f;
+				float initialAngle=UnityEngine.Random.Range(dispatchNodesScript[node].dispatchAngleMinimum, dispatchNodesScript[node].dispatchAngleMaximum)*Mathf.Deg2Rad;
 				Vector3 initialVelocity3D;
 				initialVelocity3D.x=initialVelocity*Mathf.Sin(initialAngle);
 				initialVelocity3D.y=initialVelocity*Mathf.Cos(initialAngle);
