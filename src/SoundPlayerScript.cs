@@ -48,82 +48,82 @@ public class SoundPlayerScript : MonoBehaviour {
 	}
 
 	public void PlaySoundClip(SoundType type) {
-		SoundGroup theSS;
+		SoundGroup soundGroup;
 
 		switch (type) {
 			case SoundPlayerScript.SoundType.CUT: {
-				theSS = soundGroupCut;
+				soundGroup = soundGroupCut;
 				break;
 			}
 
 			case SoundPlayerScript.SoundType.LAUNCH: {
-				theSS = soundGroupLaunch;
+				soundGroup = soundGroupLaunch;
 				break;
 			}
 
 			case SoundPlayerScript.SoundType.FART: {
-				theSS = soundGroupFart;
+				soundGroup = soundGroupFart;
 				break;
 			}
 
 			case SoundPlayerScript.SoundType.SWOOSH: {
-				theSS = soundGroupSwoosh;
+				soundGroup = soundGroupSwoosh;
 				break;
 			}
 
 			case SoundPlayerScript.SoundType.MISSED_CHEESE: {
-				theSS = soundGroupMissedCheese;
+				soundGroup = soundGroupMissedCheese;
 				break;
 			}
 
 			case SoundPlayerScript.SoundType.GAME_LOSE: {
-				theSS = soundGroupGameLose;
+				soundGroup = soundGroupGameLose;
 				break;
 			}
 			
 			case SoundPlayerScript.SoundType.FRENZY: {
-				theSS = soundGroupFrenzy;
+				soundGroup = soundGroupFrenzy;
 				break;
 			}
 			
 			case SoundPlayerScript.SoundType.FREEZE: {
-				theSS = soundGroupFreeze;
+				soundGroup = soundGroupFreeze;
 				break;
 			}
 			
 			case SoundPlayerScript.SoundType.COMBO: {
-				theSS = soundGroupCombo;
+				soundGroup = soundGroupCombo;
 				break;
 			}
 			
 			case SoundPlayerScript.SoundType.UNLOCK: {
-				theSS = soundGroupUnlock;
+				soundGroup = soundGroupUnlock;
 				break;
 			}
 			
 			case SoundPlayerScript.SoundType.SCORE_MULTIPLIER: {
-				theSS = soundGroupScoreMultiplier;
+				soundGroup = soundGroupScoreMultiplier;
 				break;
 			}
 			
 			case SoundPlayerScript.SoundType.APOLOGY: {
-				theSS = soundGroupApology;
+				soundGroup = soundGroupApology;
 				break;
 			}
 
 			case SoundPlayerScript.SoundType.CHEER: {
-				theSS = soundGroupCheer;
+				soundGroup = soundGroupCheer;
 				break;
 			}
 
 			case SoundPlayerScript.SoundType.GRUNT: {
-				theSS = soundGroupGrunt;
+				soundGroup = soundGroupGrunt;
 				break;
 			}
 
 			// POSITIVE, and any value not listed above, plays the positive group.
 			default: {
-				theSS = soundGroupPositive;
+				soundGroup = soundGroupPositive;
 				break;
 			}
 		}
@@ -134,24 +134,24 @@ public class SoundPlayerScript : MonoBehaviour {
 		// With one clip the index stays 0, and the group needs at least one clip. With more,
 		// reroll until the pick differs from lastPlayed. For example, with length 3 and lastPlayed
 		// 1, the result is 0 or 2, since Random.Range excludes its upper bound.
-		if (theSS.length > 1) {
-			index = theSS.lastPlayed;
-			while (index == theSS.lastPlayed) {
-				index = Random.Range(0, theSS.length);
+		if (soundGroup.length > 1) {
+			index = soundGroup.lastPlayed;
+			while (index == soundGroup.lastPlayed) {
+				index = Random.Range(0, soundGroup.length);
 			}
 		}
 
-		theSS.lastPlayed = index;
+		soundGroup.lastPlayed = index;
 
 		// A separate object per call lets overlapping sounds play without cutting each other off;
 		// it is destroyed once the clip has played through at its pitch.
 		GameObject go = new GameObject("One shot audio");
 		AudioSource audioSource = go.AddComponent<AudioSource>();
-		audioSource.clip = theSS.clip[index];
+		audioSource.clip = soundGroup.clip[index];
 		audioSource.rolloffMode = AudioRolloffMode.Linear;
 		// Pitch starts at 1, so a variance of 0.1 gives a pitch between 0.9 and 1.1.
-		audioSource.pitch += Random.Range(-theSS.pitchVariance, theSS.pitchVariance);
+		audioSource.pitch += Random.Range(-soundGroup.pitchVariance, soundGroup.pitchVariance);
 		audioSource.Play();
-		Destroy(go, theSS.clip[index].length / audioSource.pitch);
+		Destroy(go, soundGroup.clip[index].length / audioSource.pitch);
 	}
 }
