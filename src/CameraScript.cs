@@ -104,8 +104,8 @@ public class CameraScript : MonoBehaviour {
 	/// Only renderers are toggled, so objects stay active; the root's own renderer is included.
 	/// </summary>
 	void SetVisibility(GameObject go, bool vis) {
-		Transform[] temp = go.GetComponentsInChildren<Transform>();	
-		foreach (Transform child in temp) {
+		Transform[] transforms = go.GetComponentsInChildren<Transform>();	
+		foreach (Transform child in transforms) {
 			if (child.gameObject.GetComponent<MeshRenderer>()) {
 				child.gameObject.GetComponent<MeshRenderer>().enabled = vis;
 			}
@@ -207,7 +207,6 @@ public class CameraScript : MonoBehaviour {
 		}
 		
 		// linear interpolation between initial and final position/rotation over time
-		const float PI = Mathf.PI;
 		float percent = 0.0f;
 		if (duration > 0.0f) {
 			time += dt;
@@ -219,7 +218,7 @@ public class CameraScript : MonoBehaviour {
 			}
 			
 			// use a sinusoidal interpolation to smooth starts/stops
-			float sinePercent = Mathf.Sin(percent * PI / 2.0f);
+			float sinePercent = Mathf.Sin(percent * Mathf.PI / 2.0f);
 
 			this.gameObject.transform.position = Vector3.Lerp(initialPosition, finalPosition, sinePercent);
 			this.gameObject.transform.rotation = Quaternion.Lerp(initialRotation, finalRotation, sinePercent);
