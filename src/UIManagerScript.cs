@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
@@ -332,7 +331,7 @@ public class UIManagerScript : MonoBehaviour {
 	{
 		// The group clips to the crop rectangle. Drawing the whole image at a negative offset
 		// inside it leaves only the wanted slice visible.
-		GUI.BeginGroup(screenCrop);
+		GUI.BeginGroup(crop);
 		tempRect.x = -imageOffsetX;
 		tempRect.y = -imageOffsetY;
 		tempRect.width = width;
